@@ -10,7 +10,6 @@ using System;
 using AppsAllinSmart.Models;
 using AppsAllinSmart.Db.Responses;
 using AppsAllinSmart.ModelsWebservices;
-using AppsAllinSmart.Misc;
 using SQLite;
 
 using Android_nl.Helpers;

@@ -6,7 +6,6 @@ using System.Text;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Support.V4.View;
 using Android.Views;
@@ -16,19 +15,14 @@ using Android.Content.PM;
 using Android.Webkit;
 using Android.Net;
 using Android.Graphics;
-using Android.Text;
-using Android.Text.Method;
 
 using Java.Lang;
-using Java.Net;
 
 using AppsAllinSmart.Models;
 using AppsAllinSmart.ModelsWebservices;
 using AppsAllinSmart.ModelsExternes;
 using AppsAllinSmart.Db;
 using AppsAllinSmart.Db.Responses;
-
-using Java.IO;
 
 using Android_nl.Helpers;
 

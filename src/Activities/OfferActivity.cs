@@ -1,0 +1,10 @@
+using Android.App;
+
+namespace Android_nl.Activities
+{
+    // One offer; its content is not in this part of the app.
+    [Activity(Label = "@string/app_name", Theme = "@style/MyTheme.Base", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
+    public class OfferActivity : Activity
+    {
+    }
+}
