@@ -1,0 +1,6 @@
+-- A store for the example and the tests, put into AAiS.db3 once a first launch has made the tables.
+insert or replace into Coord (coord_cle, tel, mobile, email) values (1, '020 123 4567', '020 123 4567', 'info@dewinkel.nl');
+insert or replace into Societe (societe_cle, coord_cle, enseigne) values (1, 1, 'De Winkel');
+insert or replace into SocieteAllinsmart (societeAllinsmart_cle, societe_cle, commentaire) values (1, 1, '<h3>De Winkel</h3><p>Open van 9 tot 18 uur.</p>');
+insert or replace into ArticleAllinsmart (articleAllinsmart_cle, societeAllinsmart_cle, type, titre, resume) values (1, 1, 1, 'Korting', '10% op alles'), (2, 1, 0, 'Bezorging', 'Gratis thuis'), (3, 1, 7, 'Nieuws', 'Ander type');
+insert or replace into Media (media_cle, societeAllinsmart_cle, articleAllinsmart_cle, type, uri) values (1, 1, 0, 0, 'iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII='), (2, 1, 0, 0, 'iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII='), (3, 1, 1, 0, 'iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII='), (4, 1, 2, 0, 'iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=');
