@@ -7,11 +7,9 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Support.V4.View;
-using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Android_nl;
-using Android_nl.Adapters;
 using Android_nl.Helpers;
 using AppsAllinSmart.Models;
 using AppsAllinSmart.ModelsExternes;
@@ -34,7 +32,12 @@ public class StoreTests : DeviceTest
         return Device.Top;
     }
 
-    static string Item(Activity store, int id) => store.Menu.Items.Single(i => i.ItemId == id) is var item && item.Visible ? item.Title : null;
+    // The item's title when it is shown, else null.
+    static string Item(Activity store, int id)
+    {
+        var item = store.Menu.Items.Single(i => i.ItemId == id);
+        return item.Visible ? item.Title : null;
+    }
 
     [Fact]
     public void StoreShowsItsDataAndMenuAndOpensItsOffers()

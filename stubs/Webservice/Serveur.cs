@@ -22,8 +22,9 @@ namespace Webservice
 
         public static void Main(string[] args)
         {
-            new Serveur(args[0], args.Length > 1 ? args[1] : "http://localhost:5080/");
-            Console.WriteLine("listening on " + (args.Length > 1 ? args[1] : "http://localhost:5080/"));
+            var url = args.Length > 1 ? args[1] : "http://localhost:5080/";
+            new Serveur(args[0], url);
+            Console.WriteLine("listening on " + url);
             Thread.Sleep(Timeout.Infinite);
         }
 
