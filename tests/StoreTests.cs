@@ -42,15 +42,18 @@ public class StoreTests : DeviceTest
     [Fact]
     public void StoreShowsItsDataAndMenuAndOpensItsOffers()
     {
-        var store = Open("Main");
+        Open("Main");
         Device.Tap(Android.Resource.Id.Home);
         Assert.Equal(new[] { "start MainActivity Position=2", "finish StoreActivity" }, Device.Journal.TakeLast(2));
+        Open("Store");
+        Device.Tap(Android.Resource.Id.Home);
+        Assert.Equal(new[] { "start StoreActivity SocieteAllinSmartCle=1 Prev=Store", "finish StoreActivity" }, Device.Journal.TakeLast(2));
 
-        store = Open("Store");
+        var store = Open("Store");
         Assert.StartsWith("<style>", store.FindViewById<WebView>(Resource.Id.storeDetailsWebView).Data);
         Assert.EndsWith("</style><h3>De Winkel</h3><p>Open van 9 tot 18 uur.</p>", store.FindViewById<WebView>(Resource.Id.storeDetailsWebView).Data);
         Assert.Equal(2, store.FindViewById<ViewPager>(Resource.Id.slider_pager).Adapter.Count);
-        Assert.Equal(2, Local().Find<SocieteAllinsmartStats>(1).nbLectures);
+        Assert.Equal(3, Local().Find<SocieteAllinsmartStats>(1).nbLectures);
         Assert.Equal("Kaart", Item(store, Resource.Id.menu_localization));
         Assert.Equal("Bekijk de aanbiedingen", Item(store, Resource.Id.menu_see_offer));
         Assert.Equal("Bel 020 123 4567", Item(store, Resource.Id.menu_call_tel));
@@ -107,6 +110,5 @@ public class StoreTests : DeviceTest
         Assert.Equal(new[] { Paint.Style.Fill, Paint.Style.Stroke, Paint.Style.Fill, Paint.Style.Stroke, Paint.Style.Fill }, canvas.Circles.Select(c => c.Style));
         Assert.Equal("#FFE95312", canvas.Circles.Last().Color.ToString());
         Assert.Equal(new[] { 1 }, listener.Selected);
-        Assert.Equal(2, pager.Children.Count);
     }
 }

@@ -95,9 +95,9 @@ namespace AppsAllinSmart.Db
             }
 
             List<int> listeTypes = types.Select(t => (int)t).ToList();
-            var articles = db.Table<ArticleAllinsmart>().Where(a => a.societeAllinsmart_cle == societeAllinsmart_cle && listeTypes.Contains(a.type));
-            if (tri.HasFlag(SortFlags.ArticleTitreUp))
-                articles = articles.OrderBy(a => a.titre);
+            // SortFlags.ArticleTitreUp: the articles by title.
+            var articles = db.Table<ArticleAllinsmart>().Where(a => a.societeAllinsmart_cle == societeAllinsmart_cle && listeTypes.Contains(a.type))
+                .OrderBy(a => a.titre);
 
             return new GetSocieteAvecListeArticles_Response
             {
