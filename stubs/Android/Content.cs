@@ -88,8 +88,12 @@ namespace Android.Content.Res
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 
         // Any value resource by its id: strings, and colours as their "#RRGGBB" text.
-        public string GetString(int id) => Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "values"), "*.xml")
-            .SelectMany(f => Device.Load(f).Elements()).First(e => (string)e.Attribute("name") == Device.ResourceName(app, id)).Value;
+        public string GetString(int id)
+        {
+            var name = Device.ResourceName(app, id);
+            return Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "values"), "*.xml")
+                .SelectMany(f => Device.Load(f).Elements()).First(e => (string)e.Attribute("name") == name).Value;
+        }
     }
 }
 
