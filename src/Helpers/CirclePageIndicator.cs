@@ -112,8 +112,9 @@ namespace Android_nl.Helpers
 
             for (int i = 0; i < viewPager.Adapter.Count; i++)
             {
-                canvas.DrawCircle(radius * (3 * i + 1), radius, radius, paintPageFill);
-                canvas.DrawCircle(radius * (3 * i + 1), radius, radius, paintStroke);
+                float cx = radius * (3 * i + 1);
+                canvas.DrawCircle(cx, radius, radius, paintPageFill);
+                canvas.DrawCircle(cx, radius, radius, paintStroke);
             }
             canvas.DrawCircle(radius * (3 * currentPage + 1), radius, radius, paintFill);
         }

@@ -50,8 +50,9 @@ namespace Android.App
         public static string ResourceName(Assembly app, int id) => app.GetTypes().Where(t => t.DeclaringType?.Name == "Resource")
             .SelectMany(t => t.GetFields()).First(f => (int)f.GetValue(null) == id).Name;
 
+        // By name, or by an "@+id/name" reference.
         public static int ResourceId(Assembly app, string name) => (int)app.GetTypes()
-            .First(t => t.FullName.EndsWith("Resource+Id")).GetField(name).GetValue(null);
+            .First(t => t.FullName.EndsWith("Resource+Id")).GetField(name.Substring(name.IndexOf('/') + 1)).GetValue(null);
 
         internal static XElement Load(params string[] path) => XDocument.Load(Path.Combine(AppContext.BaseDirectory, Path.Combine(path))).Root;
     }
@@ -88,7 +89,7 @@ namespace Android.App
                     continue;
                 var tag = element.Name.LocalName;
                 var type = types.First(t => t.Name == tag || string.Equals(t.FullName, tag, StringComparison.OrdinalIgnoreCase));
-                Views[Device.ResourceId(app, id.Substring(id.IndexOf('/') + 1))] = (View)Activator.CreateInstance(type, this);
+                Views[Device.ResourceId(app, id)] = (View)Activator.CreateInstance(type, this);
             }
         }
 

@@ -85,7 +85,7 @@ namespace Android.Views
         public MenuInflater(Assembly app) => this.app = app;
 
         public void Inflate(int menuRes, IMenu menu) => ((Menu)menu).Items.AddRange(Device.Load("Resources", "menu", Device.ResourceName(app, menuRes) + ".xml")
-            .Elements("item").Select(i => new MenuItem(Device.ResourceId(app, ((string)i.Attribute(Device.Ns + "id")).Split('/')[1]))));
+            .Elements("item").Select(i => new MenuItem(Device.ResourceId(app, (string)i.Attribute(Device.Ns + "id")))));
     }
 
     public enum WindowFeatures { IndeterminateProgress = 5 }
