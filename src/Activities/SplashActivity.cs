@@ -175,9 +175,10 @@ namespace Android_nl.Activities
                             // Create the new one with the new schema.
                             db = DBSqlite.CreateInstance(new SQLite.SQLiteConnection(dbPathTmp, true), dbPathTmp, false);
 
-                            // Replace database file.
+                            // Replace database file; an _old file left by an earlier interrupted run
+                            // is overwritten.
                             if (System.IO.File.Exists(dbPath))
-                                System.IO.File.Move(dbPath, dbPathOld);
+                                System.IO.File.Move(dbPath, dbPathOld, true);
 
                             // The swap is move current to _old, move temp to current, then delete
                             // _old; if the temp move fails, the _old copy still holds the previous
@@ -193,6 +194,9 @@ namespace Android_nl.Activities
                         {
                             // Error with the synchro and the download of the database, switch to the default language.
                             appInfosCurrent.language = "nl";
+                            // Puts the previous database back if it was moved away but not replaced.
+                            if (System.IO.File.Exists(dbPathOld) && !System.IO.File.Exists(dbPath))
+                                System.IO.File.Move(dbPathOld, dbPath);
                         }
 
 

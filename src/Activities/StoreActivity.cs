@@ -340,7 +340,7 @@ namespace Android_nl.Activities
                 menuOffers.SetVisible(false);
             else if (listOffers.Count < 1)
                 menuOffers.SetVisible(false);
-            else if (listArticles.Count == 1)
+            else if (listOffers.Count == 1)
                 menuOffers.SetTitle(I18N.Current["StoreDetail.SeeOffer"]);
 
             // CONTACT.
