@@ -83,10 +83,8 @@ namespace Android_nl.Activities
             private SplashActivity splash;
             DBSqlite db = null;
             string dbPath = null;
-            string path = null;
             string dbPathOld = null;
             string dbPathTmp = null;
-            Config conf = null;
 
             public BackgroundSplashTask(SplashActivity splash)
             {
@@ -101,9 +99,7 @@ namespace Android_nl.Activities
             {
                 base.OnPreExecute();
                 db = DBSqlite.GetInstance();
-                conf = db.GetConfig(1).config;
                 dbPath = FileAccessHelper.GetLocalFilePath("AAiS.db3");
-                path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/AAiS_tmp.db3";
                 // Inserts "_old" before the last four characters, the ".db3" extension: "AAiS.db3"
                 // becomes "AAiS_old.db3".
                 dbPathOld = dbPath.Substring(0, dbPath.Length - 4) + "_old" + dbPath.Substring(dbPath.Length - 4);
@@ -119,8 +115,6 @@ namespace Android_nl.Activities
                 // Get the schema version downloaded from the parameter file (+ server version control).
                 var snapshot = db.RC_GetSnapshot(db.domaineCle).Result;
 
-                // Reads the config again from the current instance, hiding the field of the same
-                // name set in OnPreExecute.
                 Config conf = db.GetConfig(1).config;
 
                 AppInfos appInfosCurrent = db.appInfos;
@@ -190,7 +184,7 @@ namespace Android_nl.Activities
                                 System.IO.File.Delete(dbPathOld);
 
                         }
-                        catch (System.Exception ex)
+                        catch (System.Exception)
                         {
                             // Error with the synchro and the download of the database, switch to the default language.
                             appInfosCurrent.language = "nl";
@@ -219,7 +213,7 @@ namespace Android_nl.Activities
 
                 // Always returns 1, so the abort dialog in OnPostExecute shows only on a negative
                 // result.
-                return (Java.Lang.Object)1;
+                return 1;
             }
 
             protected override void OnPostExecute(Java.Lang.Object result)
