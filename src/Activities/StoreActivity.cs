@@ -114,7 +114,7 @@ namespace Android_nl.Activities
             bundleIntent = intent.Extras;
 
             // Async.
-            new AsyncHttpTask(this).Execute();
+            new BackgroundStoreTask(this).Execute();
         }
 
         /// <summary>
@@ -285,14 +285,14 @@ namespace Android_nl.Activities
             paint.SetTypeface(Typeface.Default);
             var textSize = 14f;
             paint.TextSize = textSize * Resources.DisplayMetrics.Density;
-            var widthAss = paint.MeasureText(I18N.Current["StoreDetail.Monday"].Replace("\r\n", ""));
-            var widthDim = paint.MeasureText(I18N.Current["StoreDetail.Tuesday"].Replace("\r\n", ""));
-            var widthLun = paint.MeasureText(I18N.Current["StoreDetail.Wednesday"].Replace("\r\n", ""));
-            var widthMar = paint.MeasureText(I18N.Current["StoreDetail.Thursday"].Replace("\r\n", ""));
-            var widthMer = paint.MeasureText(I18N.Current["StoreDetail.Friday"].Replace("\r\n", ""));
-            var widthJeu = paint.MeasureText(I18N.Current["StoreDetail.Saturday"].Replace("\r\n", ""));
-            var widthVen = paint.MeasureText(I18N.Current["StoreDetail.Sunday"].Replace("\r\n", ""));
-            var maxWidthTableHeader = Max(widthVen, Max(widthJeu, Max(widthMer, Max(widthMar, Max(widthLun, Max(widthDim, widthAss))))));
+            var widthLun = paint.MeasureText(I18N.Current["StoreDetail.Monday"].Replace("\r\n", ""));
+            var widthMar = paint.MeasureText(I18N.Current["StoreDetail.Tuesday"].Replace("\r\n", ""));
+            var widthMer = paint.MeasureText(I18N.Current["StoreDetail.Wednesday"].Replace("\r\n", ""));
+            var widthJeu = paint.MeasureText(I18N.Current["StoreDetail.Thursday"].Replace("\r\n", ""));
+            var widthVen = paint.MeasureText(I18N.Current["StoreDetail.Friday"].Replace("\r\n", ""));
+            var widthSam = paint.MeasureText(I18N.Current["StoreDetail.Saturday"].Replace("\r\n", ""));
+            var widthDim = paint.MeasureText(I18N.Current["StoreDetail.Sunday"].Replace("\r\n", ""));
+            var maxWidthTableHeader = Max(widthDim, Max(widthSam, Max(widthVen, Max(widthJeu, Max(widthMer, Max(widthMar, widthLun))))));
 
             // Ends once the measured width reaches the widest day name; a header already that wide
             // is returned unchanged.
@@ -329,10 +329,10 @@ namespace Android_nl.Activities
         /// </summary>
         public override bool OnPrepareOptionsMenu(IMenu menu)
         {
-            var menuItem = menu.FindItem(Resource.Id.menu_localization);
+            var menuLocalization = menu.FindItem(Resource.Id.menu_localization);
             var menuOffers = menu.FindItem(Resource.Id.menu_see_offer);
             var menuTelephone = menu.FindItem(Resource.Id.menu_call_tel);
-            var menuTels = menu.FindItem(Resource.Id.menu_call_mob);
+            var menuMobile = menu.FindItem(Resource.Id.menu_call_mob);
             var menuEmail = menu.FindItem(Resource.Id.menu_email);
 
             // Offers.
@@ -354,7 +354,7 @@ namespace Android_nl.Activities
                         hasLocalization = true;
                 }
                 if (!hasLocalization)
-                    menuItem.SetVisible(false);
+                    menuLocalization.SetVisible(false);
 
                 if (string.IsNullOrWhiteSpace(societe.coord.tel))
                     menuTelephone.SetVisible(false);
@@ -362,11 +362,11 @@ namespace Android_nl.Activities
                     menuTelephone.SetTitle(I18N.Current.Translate("StoreDetail.Call", societe.coord.tel));
 
                 if (string.IsNullOrWhiteSpace(societe.coord.mobile))
-                    menuTels.SetVisible(false);
+                    menuMobile.SetVisible(false);
                 else if (!string.IsNullOrWhiteSpace(societe.coord.tel) && societe.coord.tel.Equals(societe.coord.mobile))
-                    menuTels.SetVisible(false);
+                    menuMobile.SetVisible(false);
                 else
-                    menuTels.SetTitle(I18N.Current.Translate("StoreDetail.Call", societe.coord.mobile));
+                    menuMobile.SetTitle(I18N.Current.Translate("StoreDetail.Call", societe.coord.mobile));
 
                 if (string.IsNullOrWhiteSpace(societe.coord.email))
                     menuEmail.SetVisible(false);
@@ -406,10 +406,10 @@ namespace Android_nl.Activities
                     break;
 
                 case Resource.Id.menu_localization:
-                    Intent tt = new Intent(this, typeof(MapActivity));
-                    tt.PutExtra("SocieteAllinSmartCle", societeAllinsmart.societeAllinsmart_cle);
-                    tt.PutExtra("Type", "Store");
-                    this.StartActivity(tt);
+                    Intent mapIntent = new Intent(this, typeof(MapActivity));
+                    mapIntent.PutExtra("SocieteAllinSmartCle", societeAllinsmart.societeAllinsmart_cle);
+                    mapIntent.PutExtra("Type", "Store");
+                    this.StartActivity(mapIntent);
                     break;
 
                 // One offer opens it directly; several are passed as a JSON list to the list
@@ -467,11 +467,11 @@ namespace Android_nl.Activities
         /// Loads the store from the database in the background and then fills the views on the UI
         /// thread.
         /// </summary>
-        private class AsyncHttpTask : AsyncTask
+        private class BackgroundStoreTask : AsyncTask
         {
             private StoreActivity storeActivity;
 
-            public AsyncHttpTask(StoreActivity storeActivity)
+            public BackgroundStoreTask(StoreActivity storeActivity)
             {
                 this.storeActivity = storeActivity;
             }
