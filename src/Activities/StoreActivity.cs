@@ -105,13 +105,12 @@ namespace Android_nl.Activities
                 // A failure leaves db null, and LoadData will then fail.
                 db = DBSqlite.GetInstance();
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             { }
 
             // Recuperation des extras.
-            var intent = this.Intent;
             // Must hold the "SocieteAllinSmartCle" int; "Prev" is read when going back.
-            bundleIntent = intent.Extras;
+            bundleIntent = this.Intent.Extras;
 
             // Async.
             new BackgroundStoreTask(this).Execute();
@@ -236,7 +235,7 @@ namespace Android_nl.Activities
 
             ViewPager sliderPager = FindViewById<ViewPager>(Resource.Id.slider_pager);
             // The slider keeps a 3:2 ratio, for example a width of 1080 gives a height of 720.
-            sliderPager.LayoutParameters = new FrameLayout.LayoutParams(screenWidth, (int)((screenWidth * 2) / 3));
+            sliderPager.LayoutParameters = new FrameLayout.LayoutParams(screenWidth, (screenWidth * 2) / 3);
             var adapter = new Android_nl.Adapters.ImageSlideAdapter(this, listUri, screenWidth);
             sliderPager.Adapter = adapter;
             CirclePageIndicator indicator = FindViewById<CirclePageIndicator>(Resource.Id.indicator);
@@ -281,7 +280,6 @@ namespace Android_nl.Activities
         private string FormatHeader(string header)
         {
             var paint = new Android.Graphics.Paint();
-            Rect bounds = new Rect();
             paint.SetTypeface(Typeface.Default);
             var textSize = 14f;
             paint.TextSize = textSize * Resources.DisplayMetrics.Density;
@@ -383,8 +381,7 @@ namespace Android_nl.Activities
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            var id = item.ItemId;
-            switch (id)
+            switch (item.ItemId)
             {
                 // Goes back to MainActivity on tab 2 only when opened from somewhere other than
                 // another store; ClearTop removes the screens above it.

@@ -293,8 +293,6 @@ namespace Android.Graphics
         public static readonly Typeface Default = new Typeface();
     }
 
-    public class Rect { }
-
     // Holds the picture's bytes; nothing is decoded.
     public class Bitmap
     {
